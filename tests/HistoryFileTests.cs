@@ -54,6 +54,18 @@ public class HistoryFileTests
         return dt;
     }
 
+    /// <summary>
+    /// What MainWnd_Load and readWorker do to the window's dataTable.
+    /// </summary>
+    static DataTable open(MainWnd wnd, string path)
+    {
+        DataTable dataTable = (DataTable)typeof(MainWnd).GetField("dataTable", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wnd);
+        call(typeof(MainWnd), "formatDataTable", dataTable);
+        CRecord.info info;
+        Assert.True(CReader.read(path, dataTable, out info, newWorker()));
+        return dataTable;
+    }
+
     [Fact]
     public void OpenThenSaveGivesTheFileBackByteForByte()
     {
@@ -130,16 +142,14 @@ public class HistoryFileTests
     {
         using (MainWnd wnd = new MainWnd())
         {
-            DataTable dataTable = (DataTable)typeof(MainWnd).GetField("dataTable", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wnd);
-            call(typeof(MainWnd), "formatDataTable", dataTable);
-            CRecord.info info;
-            Assert.True(CReader.read(historyFile(100, 200, 300), dataTable, out info, newWorker()));
+            DataTable dataTable = open(wnd, historyFile(100, 200, 300));
 
             string selectionFile = Path.GetTempFileName();
             DoWorkEventArgs e = new DoWorkEventArgs(new object[] { new[] { true, false, true }, selectionFile });
             call(wnd, "writeSelectionWorker_DoWork", newWorker(), e);
 
             Assert.True((bool)e.Result);
+            CRecord.info info;
             DataTable selection = read(selectionFile, out info);
             Assert.Equal(2, selection.Rows.Count);
             Assert.Equal(2.5f, selection.Rows[1][5]);
@@ -155,10 +165,7 @@ public class HistoryFileTests
     {
         using (MainWnd wnd = new MainWnd())
         {
-            DataTable dataTable = (DataTable)typeof(MainWnd).GetField("dataTable", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wnd);
-            call(typeof(MainWnd), "formatDataTable", dataTable);
-            CRecord.info info;
-            Assert.True(CReader.read(historyFile(100, 200, 300), dataTable, out info, newWorker()));
+            DataTable dataTable = open(wnd, historyFile(100, 200, 300));
 
             call(wnd, "recordsGrid_CellBeginEdit", null, new DataGridViewCellCancelEventArgs(5, 1));
             dataTable.Rows[1][5] = 2f;

@@ -142,7 +142,7 @@ public class HistoryFileTests
     {
         using (MainWnd wnd = new MainWnd())
         {
-            DataTable dataTable = open(wnd, historyFile(100, 200, 300));
+            open(wnd, historyFile(100, 200, 300));
 
             string selectionFile = Path.GetTempFileName();
             DoWorkEventArgs e = new DoWorkEventArgs(new object[] { new[] { true, false, true }, selectionFile });

@@ -22,6 +22,8 @@ public class GWCoreTests
         {
             Assert.NotEqual(IntPtr.Zero, core(first));
             Assert.NotEqual(core(first), core(second));
+            // Disposed here and again by using: the engine is released once.
+            first.Dispose();
         }
 
         // Fields are declared block by block, each block led by its *_CONTEXT.

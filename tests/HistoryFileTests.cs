@@ -93,6 +93,8 @@ public class HistoryFileTests
         object[] values = dt.Rows[1].ItemArray;
         values[1] = new DateTime(1900, 1, 1, 0, 0, 50);
         dt.Rows.Add(values);
+        // As a click on the grid's Date header sorts it.
+        dt.DefaultView.Sort = "Date DESC";
 
         string saved = Path.GetTempFileName();
         Assert.True(CWriter.write(saved, dt, info, newWorker()));
@@ -108,19 +110,51 @@ public class HistoryFileTests
     }
 
     [Fact]
-    public void DraggedRecordsAreAppendedToTheTarget()
+    public void ClosingWaitsForARunningSave()
     {
-        CRecord.info info;
-        DataTable source = read(historyFile(100, 200, 300), out info);
-        DataTable target = read(historyFile(400), out info);
+        using (MainWnd wnd = new MainWnd())
+        {
+            uint[] dates = new uint[50000];
+            for (int i = 0; i < dates.Length; ++i)
+                dates[i] = (uint)i + 1;
+            open(wnd, historyFile(dates));
+            string saved = Path.GetTempFileName();
+            typeof(MainWnd).GetField("fileName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wnd, saved);
 
-        string tempFile = Path.GetTempFileName();
-        CWriter.serialize(tempFile, source, new[] { false, true, true });
-        CReader.deserialize(tempFile, target, newWorker());
+            call(wnd, "saveFile");
+            call(wnd, "MainWnd_FormClosing", null, new FormClosingEventArgs(CloseReason.UserClosing, false));
 
-        Assert.Equal(3, target.Rows.Count);
-        Assert.Equal(source.Rows[1].ItemArray, target.Rows[1].ItemArray);
-        Assert.Equal(source.Rows[2].ItemArray, target.Rows[2].ItemArray);
+            Assert.Equal(dates.Length * CRecord.recordSize + CRecord.infoSize, new FileInfo(saved).Length);
+        }
+    }
+
+    [Fact]
+    public void DraggedRecordsAreAppendedToTheTargetAndDeletedFromTheSource()
+    {
+        using (MainWnd wnd = new MainWnd())
+        {
+            CRecord.info info;
+            DataTable source = open(wnd, historyFile(100, 200, 300));
+            DataTable target = read(historyFile(400), out info);
+
+            string tempFile = Path.GetTempFileName();
+            bool[] selection = { false, true, true };
+            CWriter.serialize(tempFile, source, selection);
+            CReader.deserialize(tempFile, target, newWorker());
+
+            Assert.Equal(3, target.Rows.Count);
+            Assert.Equal(source.Rows[1].ItemArray, target.Rows[1].ItemArray);
+            Assert.Equal(source.Rows[2].ItemArray, target.Rows[2].ItemArray);
+
+            // Dropped on their own grid, then deleted there: the copies appended by the drop stay.
+            CReader.deserialize(tempFile, source, newWorker());
+            call(wnd, "removeWorker_DoWork", newWorker(), new DoWorkEventArgs(selection));
+
+            Assert.Equal(3, source.Rows.Count);
+            Assert.Equal(new DateTime(1900, 1, 1, 0, 1, 40), source.Rows[0][1]);
+            Assert.Equal(target.Rows[1].ItemArray, source.Rows[1].ItemArray);
+            Assert.Equal(target.Rows[2].ItemArray, source.Rows[2].ItemArray);
+        }
     }
 
     [Fact]
@@ -166,13 +200,20 @@ public class HistoryFileTests
         using (MainWnd wnd = new MainWnd())
         {
             DataTable dataTable = open(wnd, historyFile(100, 200, 300));
+            // An older record appended last, as a drop does: the grid shows it first.
+            object[] values = dataTable.Rows[0].ItemArray;
+            values[1] = new DateTime(1900, 1, 1, 0, 0, 50);
+            values[5] = 0.25f;
+            dataTable.Rows.Add(values);
 
-            call(wnd, "recordsGrid_CellBeginEdit", null, new DataGridViewCellCancelEventArgs(5, 1));
+            // Grid row 2 is the record of 200 s.
+            call(wnd, "recordsGrid_CellBeginEdit", null, new DataGridViewCellCancelEventArgs(5, 2));
             dataTable.Rows[1][5] = 2f;
-            call(wnd, "recordsGrid_CellEndEdit", null, new DataGridViewCellEventArgs(5, 1));
+            call(wnd, "recordsGrid_CellEndEdit", null, new DataGridViewCellEventArgs(5, 2));
 
             Assert.Equal(0.5f, dataTable.Rows[0][5]);
             Assert.Equal(3f, dataTable.Rows[2][5]);
+            Assert.Equal(0.25f, dataTable.Rows[3][5]);
             Assert.True(((Button)typeof(MainWnd).GetField("save", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wnd)).Enabled);
         }
     }

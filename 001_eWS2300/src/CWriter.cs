@@ -16,7 +16,8 @@ namespace eWS2300
         {
             try
             {
-                DataView view = dt.DefaultView;
+                // Not the default view, whose order a click on a grid header changes.
+                DataView view = new DataView(dt, "", "Date ASC", DataViewRowState.CurrentRows);
                 CRecord.info written = new CRecord.info();
                 written.unknown1 = info.unknown1;
                 written.unknown2 = info.unknown2;

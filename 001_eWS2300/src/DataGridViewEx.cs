@@ -60,6 +60,7 @@ namespace eWS2300
             int rowIdx = (e.RowIndex + 1);
             e.Graphics.DrawString(rowIdx.ToString(), this.RowHeadersDefaultCellStyle.Font, brush,
                     new PointF(e.RowBounds.Location.X + 15, e.RowBounds.Location.Y + 4));
+            brush.Dispose();
 
             base.OnRowPostPaint(e);
         }

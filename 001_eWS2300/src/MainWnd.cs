@@ -195,7 +195,12 @@ namespace eWS2300
             if (this.save.Enabled == true)
             {
                 if (MessageBox.Show("Do you want save your changes ?", MainWnd.appName, MessageBoxButtons.YesNo) == DialogResult.Yes)
+                {
                     this.saveFile();
+                    // Opening or closing goes on only once the save has ended.
+                    while (this.writeWorker.IsBusy)
+                        Application.DoEvents();
+                }
             }
         }
 
@@ -225,10 +230,11 @@ namespace eWS2300
             {
                 this.disableControls();
 
-                // Selected flags are copied here because the worker must not touch the grid.
+                // Selected flags are copied here because the worker must not touch the grid. Grid
+                // row i is row i of the default view; its flag goes to its index in dataTable.Rows.
                 bool[] selection = new bool[this.recordsGrid.Rows.Count];
                 for (int i = 0; i < this.recordsGrid.Rows.Count; ++i)
-                    selection[i] = this.recordsGrid.Rows[i].Selected;
+                    selection[this.dataTable.Rows.IndexOf(this.dataTable.DefaultView[i].Row)] = this.recordsGrid.Rows[i].Selected;
 
                 this.param[0] = selection;
                 this.param[1] = this.saveFileDialog.FileName;
@@ -244,7 +250,7 @@ namespace eWS2300
 
         private void recordsGrid_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
-            oldValue = dataTable.Rows[e.RowIndex][e.ColumnIndex];
+            oldValue = dataTable.DefaultView[e.RowIndex][e.ColumnIndex];
         }
 
         private void recordsGrid_CellEndEdit(object sender, DataGridViewCellEventArgs e)
@@ -253,15 +259,15 @@ namespace eWS2300
             if (e.ColumnIndex == 5)
             {
                 // Example: old 12.300, new 12.800 gives diff 0.5.
-                float diff = (float)dataTable.Rows[e.RowIndex][e.ColumnIndex] - (float)oldValue;
+                float diff = (float)dataTable.DefaultView[e.RowIndex][e.ColumnIndex] - (float)oldValue;
 
                 // Rainfall is cumulative, so a value below the previous record is refused and the
                 // old value restored.
-                if (e.RowIndex >= 1 && (float)dataTable.Rows[e.RowIndex][e.ColumnIndex] < (float)dataTable.Rows[e.RowIndex-1][e.ColumnIndex])
+                if (e.RowIndex >= 1 && (float)dataTable.DefaultView[e.RowIndex][e.ColumnIndex] < (float)dataTable.DefaultView[e.RowIndex-1][e.ColumnIndex])
                 {
                     MessageBox.Show("The value is less than the previous record. You can't do that !",
                         MainWnd.appName, MessageBoxButtons.OK);
-                    dataTable.Rows[e.RowIndex][e.ColumnIndex] = (float)oldValue;
+                    dataTable.DefaultView[e.RowIndex][e.ColumnIndex] = (float)oldValue;
                     return;
                 }
 
@@ -270,8 +276,8 @@ namespace eWS2300
                 // matches the "0.000" display.
                 for (int rowIdx = e.RowIndex + 1; rowIdx < dataTable.Rows.Count; ++rowIdx)
                 {
-                    dataTable.Rows[rowIdx][e.ColumnIndex] =
-                        (float)Math.Round((float)dataTable.Rows[rowIdx][e.ColumnIndex] + diff, 3);
+                    dataTable.DefaultView[rowIdx][e.ColumnIndex] =
+                        (float)Math.Round((float)dataTable.DefaultView[rowIdx][e.ColumnIndex] + diff, 3);
                 }
             }
             // Any edit, in any column, marks the data unsaved.
@@ -320,7 +326,7 @@ namespace eWS2300
                 {
                     bool[] selection = new bool[this.recordsGrid.Rows.Count];
                     for (int i = 0; i < this.recordsGrid.Rows.Count; ++i)
-                        selection[i] = this.recordsGrid.Rows[i].Selected;
+                        selection[this.dataTable.Rows.IndexOf(this.dataTable.DefaultView[i].Row)] = this.recordsGrid.Rows[i].Selected;
                     // The selected rows travel as a temp file and only its path is dragged, so
                     // another open window can read it. Each drag reuses the same name.
                     string tempFile = Environment.GetEnvironmentVariable("TEMP") + "\\eWS2300.tmp";
@@ -332,6 +338,10 @@ namespace eWS2300
                         if (MessageBox.Show("Do you want to delete dropped records ?", MainWnd.appName,
                             MessageBoxButtons.YesNo) == DialogResult.Yes)
                         {
+                            // A drop on this same grid has started addWorker; the removal waits
+                            // for it, so the two never change dataTable at once.
+                            while (this.addWorker.IsBusy)
+                                Application.DoEvents();
                             this.unbindData();
                             this.disableControls();
                             // Removes by the same flags that were serialized, so the rows deleted
@@ -365,13 +375,13 @@ namespace eWS2300
         private void createRecord_Click(object sender, EventArgs e)
         {
             DataRow row = dataTable.NewRow();
-            // The new record is dated now and copies the other values from the last row in
-            // insertion order, so cumulative rainfall does not drop.
+            // The new record is dated now and copies the other values from the latest-dated
+            // record, so cumulative rainfall does not drop.
             row[1] = DateTime.Now;
 
             if (dataTable.Rows.Count != 0)
             {
-                DataRow tRow = dataTable.Rows[dataTable.Rows.Count - 1];
+                DataRow tRow = dataTable.Select("", "Date DESC")[0];
                 row[0] = tRow[0];
                 row[2] = tRow[2];
                 row[5] = tRow[5];
@@ -579,6 +589,9 @@ namespace eWS2300
 
         private void addWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+                MessageBox.Show("Unable to read the dropped records.", MainWnd.appName, MessageBoxButtons.OK);
+
             this.bindData();
 
             // enable controls
@@ -594,7 +607,9 @@ namespace eWS2300
             BackgroundWorker worker = sender as BackgroundWorker;
 
             bool[] selection = (bool[])e.Argument;
-            int nbRowsTotal = dataTable.Rows.Count;
+            // Rows appended since the flags were taken, by a drop on this same grid, lie past them
+            // and stay.
+            int nbRowsTotal = selection.Length;
 
             worker.ReportProgress(0);
 
@@ -638,7 +653,11 @@ namespace eWS2300
 
         private void MainWnd_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Closing is never cancelled: busy workers only get a cancel request.
+            // A write is waited for, so that closing does not cut its file short.
+            while (this.writeWorker.IsBusy || this.writeSelectionWorker.IsBusy)
+                Application.DoEvents();
+
+            // Closing is never cancelled: other busy workers only get a cancel request.
             bool close = true;
             if (this.readWorker.IsBusy == true)
             {

@@ -161,10 +161,11 @@ namespace SelroTia
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Only the public Dispose() passes true, so the native engine is released only through
-            // that call.
-            if (disposing)
+            // that call, and only once.
+            if (disposing && m_pCore != null)
             {
                 NativeMethods._KillCore(m_pCore);
+                m_pCore = null;
             }
         }
 

@@ -18,7 +18,6 @@ namespace eWS2300
         {
             if (HitTest(e.X, e.Y).ColumnIndex == -1)
                 base.OnMouseMove(e);
-            return;
         }
 
         protected override void OnCellMouseDown(DataGridViewCellMouseEventArgs e)
@@ -57,8 +56,7 @@ namespace eWS2300
         {
             SolidBrush brush = new SolidBrush(Color.Black);
             // Zero-based index shown from 1.
-            int rowIdx = (e.RowIndex + 1);
-            e.Graphics.DrawString(rowIdx.ToString(), this.RowHeadersDefaultCellStyle.Font, brush,
+            e.Graphics.DrawString((e.RowIndex + 1).ToString(), this.RowHeadersDefaultCellStyle.Font, brush,
                     new PointF(e.RowBounds.Location.X + 15, e.RowBounds.Location.Y + 4));
             brush.Dispose();
 

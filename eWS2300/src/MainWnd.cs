@@ -381,16 +381,16 @@ namespace eWS2300
 
             if (dataTable.Rows.Count != 0)
             {
-                DataRow tRow = dataTable.Select("", "Date DESC")[0];
-                row[0] = tRow[0];
-                row[2] = tRow[2];
-                row[5] = tRow[5];
-                row[8] = tRow[8];
-                row[6] = tRow[6];
-                row[9] = tRow[9];
-                row[7] = tRow[7];
-                row[4] = tRow[4];
-                row[3] = tRow[3];
+                DataRow latestRow = dataTable.Select("", "Date DESC")[0];
+                row[0] = latestRow[0];
+                row[2] = latestRow[2];
+                row[5] = latestRow[5];
+                row[8] = latestRow[8];
+                row[6] = latestRow[6];
+                row[9] = latestRow[9];
+                row[7] = latestRow[7];
+                row[4] = latestRow[4];
+                row[3] = latestRow[3];
             }
             else
             {

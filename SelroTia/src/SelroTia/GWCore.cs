@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 namespace SelroTia
 {
@@ -155,10 +154,7 @@ namespace SelroTia
             NativeMethods._KillCore(m_pCore);
         }
 
-        /// <summary>
-        /// The flag is marshalled as a single byte.
-        /// </summary>
-        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual unsafe void Dispose(bool disposing)
         {
             // Only the public Dispose() passes true, so the native engine is released only through
             // that call, and only once.
